@@ -144,8 +144,8 @@ namespace Valmetix
 				if ((testInformation.isAnyStatusSet(TympStateType.ProbeState)) && (testInformation.tick_initial > 10))
 				{
 					string probeText = Strings.Core.Texts.ProbeStateUnstable;
-					if (testInformation.isStatusSet(TympStateType.ProbeStateOpen)) { probeText = Strings.Core.Texts.ProbeStateOpen; }
-					else if (testInformation.isStatusSet(TympStateType.ProbeStateBlock)) { probeText = Strings.Core.Texts.ProbeStateBlocked; }
+					if (testInformation.isStatusSet(TympStateType.Open)) { probeText = Strings.Core.Texts.ProbeStateOpen; }
+					else if (testInformation.isStatusSet(TympStateType.Blocked)) { probeText = Strings.Core.Texts.ProbeStateBlocked; }
 					
 					chart1.Annotations.Add(new TextAnnotation() { TextPosition = new DataPoint(0, 2), Text=probeText, TextHorizontalAlignment = HorizontalAlignment.Center, TextVerticalAlignment = VerticalAlignment.Middle, Background = OxyColors.White });
 				}
@@ -157,7 +157,7 @@ namespace Valmetix
 					{
 						LineStyle = LineStyle.Solid,
 						StrokeThickness = 4,
-						Color = testInformation.tymp_type == TympType.Normal ? OxyColors.Blue : OxyColors.Red
+						Color = testInformation.tymp_type == TympType.TympL ? OxyColors.Blue : OxyColors.Red
 					};
 					ecvLine.Points.Add(new DataPoint(pressureMin+1, 0));
 					ecvLine.Points.Add(new DataPoint(pressureMin+1, testInformation.ECV));
@@ -190,7 +190,7 @@ namespace Valmetix
 	                    {
 							MarkerType = MarkerType.Square,
 							MarkerSize = 2.0,
-							MarkerFill = testInformation.tymp_type == Valmetix.TympType.Normal ? OxyColors.Blue : OxyColors.Red,
+							MarkerFill = testInformation.tymp_type == Valmetix.TympType.TympL ? OxyColors.Blue : OxyColors.Red,
 							LineStyle = LineStyle.Solid
 	                    };
 						pressureLine.Points.Add(new DataPoint(testInformation.currentPressure, vAxis.Minimum + 0.01));
@@ -203,7 +203,7 @@ namespace Valmetix
                 {
                     LineStyle = LineStyle.Solid,
                     StrokeThickness = 2,
-                    Color = testInformation.tymp_type == TympType.Normal ? OxyColors.Blue : OxyColors.Red
+                    Color = testInformation.tymp_type == TympType.TympL ? OxyColors.Blue : OxyColors.Red
                 };
 
                 for (int i = 0; i < testInformation.TraceY.Count; i++)
@@ -463,7 +463,7 @@ namespace Valmetix
 			Valmetix.Core.Charting.AudiogramLineSeries aSeries = new Valmetix.Core.Charting.AudiogramLineSeries { LineStyle = LineStyle.Solid, 
 														   Color = earColor,
                                                            StrokeThickness = 2,
-														   AudioMarkerType = (ear == 1 ? Valmetix.Core.Charting.AudioMarkerType.RightAir : Valmetix.Core.Charting.AudioMarkerType.LeftAir),
+														   AudioMarkerType = (ear == 1 ? Valmetix.Core.Charting.AudioMarkerType.Circle : Valmetix.Core.Charting.AudioMarkerType.Cross),
                                                            MarkerSize = 6.0,
                                                            MarkerFill = OxyColors.White,
                                                            MarkerStroke = earColor,
@@ -577,14 +577,14 @@ namespace Valmetix
 			foreach (Tympanogram reflex in reflexes)
 			{
 				bool levelFlag = true;
-				OxyColor earColor = (reflex.tymp_type == TympType.RightReflex) ? OxyColors.Blue : OxyColors.Red;
+				OxyColor earColor = (reflex.tymp_type == TympType.ReflexR) ? OxyColors.Blue : OxyColors.Red;
 
 				// indicate a failure of check probe if we have one
 				if ((reflex.isAnyStatusSet(TympStateType.ProbeState)) && (reflex.tick_initial > 20))
 				{
 					string probeText = Strings.Core.Texts.ProbeStateUnstable;
-					if (reflex.isStatusSet(TympStateType.ProbeStateOpen)) { probeText = Strings.Core.Texts.ProbeStateOpen; }
-					else if (reflex.isStatusSet(TympStateType.ProbeStateBlock)) { probeText = Strings.Core.Texts.ProbeStateBlocked; }
+					if (reflex.isStatusSet(TympStateType.Open)) { probeText = Strings.Core.Texts.ProbeStateOpen; }
+					else if (reflex.isStatusSet(TympStateType.Blocked)) { probeText = Strings.Core.Texts.ProbeStateBlocked; }
 					
 					chart.Annotations.Add(new TextAnnotation() { TextPosition = new DataPoint(offset+0.5, 0), Text=probeText, TextHorizontalAlignment = HorizontalAlignment.Left, TextVerticalAlignment = VerticalAlignment.Middle, Background = OxyColors.White });
 					
@@ -622,7 +622,7 @@ namespace Valmetix
 				chart.Series.Add(stimSeries);
 				
 				// build the deflection threshold
-				if (reflex.isStatusSet(TympStateType.ReflexThreshCrossing))
+				if (reflex.isStatusSet(TympStateType.ReflexDetected))
 				{
 					chart.Annotations.Add(new RectangleAnnotation() { MinimumX = offset + Tympanogram.ReflexEndTick * 0.8 / 1000.0, MinimumY = 0.2, MaximumX = offset + Tympanogram.ReflexEndTick * 0.9 / 1000.0, MaximumY = 0.22, Fill=OxyColors.Green, Stroke = OxyColors.Green, StrokeThickness = 1 } );
 					chart.Annotations.Add(new TextAnnotation() { TextPosition = new DataPoint(offset + (Tympanogram.ReflexOnsetTick + Tympanogram.ReflexOnTicks / 2) / 1000.0, 0.21), Text=reflex.deflection.ToString("0.000"), TextHorizontalAlignment = HorizontalAlignment.Center, TextVerticalAlignment = VerticalAlignment.Middle, Stroke = OxyColors.Transparent, TextColor=earColor } );
@@ -733,7 +733,7 @@ namespace Valmetix
 			Tympanogram t = reflex;
 			
 			bool levelFlag = true;
-			OxyColor earColor = (t.tymp_type == TympType.RightReflex) ? OxyColors.Blue : OxyColors.Red;
+			OxyColor earColor = (t.tymp_type == TympType.ReflexR) ? OxyColors.Blue : OxyColors.Red;
 			
 			// build up the stimulus sent data
 			LineSeries stimSeries = new LineSeries
@@ -754,7 +754,7 @@ namespace Valmetix
 			chart.Series.Add(stimSeries);
 			
 			// build the deflection threshold - add the level to the trace for the given level
-			if (t.isStatusSet(TympStateType.ReflexThreshCrossing))
+			if (t.isStatusSet(TympStateType.ReflexDetected))
 			{
 				chart.Annotations.Add(new RectangleAnnotation() { MinimumX = offset + Tympanogram.ReflexEndTick * 0.8 / 1000.0, MinimumY = 0.2, MaximumX = offset + Tympanogram.ReflexEndTick * 0.9 / 1000.0, MaximumY = 0.22, Fill=OxyColors.Green, Stroke = OxyColors.Green, StrokeThickness = 1 } );
 				chart.Annotations.Add(new TextAnnotation() { TextPosition = new DataPoint(offset + (Tympanogram.ReflexOnsetTick + Tympanogram.ReflexOnTicks / 2) / 1000.0, 0.21), Text=t.deflection.ToString("0.000"), TextHorizontalAlignment = HorizontalAlignment.Center, TextVerticalAlignment = VerticalAlignment.Middle, Stroke = OxyColors.Transparent, TextColor=earColor } );

@@ -1,6 +1,5 @@
 using Valmetix.DataStructures;
 using Valmetix.Strings.Core;
-using Valmetix.Strings.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -53,7 +52,7 @@ namespace Valmetix
         public void UpdateThreshold(int index,Tympanogram reflex)
         {
             // Only update, if the detected is better than what we have. 
-            if (reflex.isStatusSet(TympStateType.detected))
+            if (reflex.isStatusSet(TympStateType.ReflexDetected))
             {
                 if (detected[index])
                 {
@@ -78,7 +77,7 @@ namespace Valmetix
             }
             // The trace follows whichever result matches the stored level and state. On ties, the
             // later one wins.
-            if (reflex.level == levels[index] && reflex.isStatusSet(TympStateType.detected)==detected[index])
+            if (reflex.level == levels[index] && reflex.isStatusSet(TympStateType.ReflexDetected)==detected[index])
             {
                 trace[index] = reflex;
             }

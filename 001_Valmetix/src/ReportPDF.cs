@@ -19,6 +19,12 @@ namespace Valmetix
     {
         #region PDF-Stuff
         /// <summary>
+        /// Text that may hold line breaks is drawn with an explicit alignment: the formatter's
+        /// overload without one fails on a line break.
+        /// </summary>
+        static readonly TextFormatAlignment multiLine = new TextFormatAlignment { Horizontal = XParagraphAlignment.Left };
+
+        /// <summary>
         /// Draws a grid with a header row and fixed 15-point rows, starting at the given top-left
         /// corner; text that does not fit is not wrapped onto extra rows.
         /// </summary>
@@ -69,9 +75,9 @@ namespace Valmetix
         {
             var fileName = Path.GetTempFileName();
             var pe = new PdfExporter { Width = export_width, Height = export_height };
-            // The stream is not closed here, so the temporary file may still be open when it is
-            // read and deleted below.
-            pe.Export(model, File.OpenWrite(fileName));
+            // The stream is closed before the file is read back and deleted below.
+            using (var stream = File.OpenWrite(fileName))
+                pe.Export(model, stream);
 
             //draw svg
             graph.DrawImage(XPdfForm.FromFile(fileName), new XRect(x, y, width, height));
@@ -171,7 +177,7 @@ namespace Valmetix
             {
                 // draw address
                 xr = new XRect(page1.Width - imageWidth - x_margin, imageY, 200, page1.Height);
-                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr);
+                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, multiLine);
                 // Adds 11 points for each line break; the first line is covered by the starting
                 // offset, so a three-line address adds 22.
                 imageY += 11 * (settings.CustomerReportAddress.Split(new string[] { Environment.NewLine }, StringSplitOptions.None).Length - 1);
@@ -280,12 +286,12 @@ namespace Valmetix
                 y_ctr += 25;
                 // The comment box is limited to 150 points in height, and longer text is cut off.
                 xr = new XRect(x_margin, y_ctr, page1.Width - (2 * x_margin), 150);
-                formatter.DrawString(comment, text_font, XBrushes.Black, xr);
+                formatter.DrawString(comment, text_font, XBrushes.Black, xr, multiLine);
             }
 
             // footer
             xr = new XRect(x_margin, page1.Height - 70, page1.Width, 40);
-            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr);
+            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, multiLine);
             xr = new XRect(x_margin, page1.Height - 35, page1.Width, 15);
             formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr);
 
@@ -365,7 +371,7 @@ namespace Valmetix
             {
                 // draw address
                 xr = new XRect(page1.Width - imageWidth - x_margin, imageY, 200, page1.Height);
-                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr);
+                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, multiLine);
                 imageY += 11 * (settings.CustomerReportAddress.Split(new string[] { Environment.NewLine }, StringSplitOptions.None).Length - 1);
             }
 
@@ -444,12 +450,12 @@ namespace Valmetix
                 y_ctr += 25;
                 // The comment box is only 40 points high here, about three lines at 12 points.
                 xr = new XRect(x_margin, y_ctr, page1.Width - (2 * x_margin), 40);
-                formatter.DrawString(comment, text_font, XBrushes.Black, xr);
+                formatter.DrawString(comment, text_font, XBrushes.Black, xr, multiLine);
             }
 
             // footer
             xr = new XRect(x_margin, page1.Height - 70, page1.Width, 40);
-            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr);
+            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, multiLine);
             xr = new XRect(x_margin, page1.Height - 35, page1.Width, 15);
             formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr);
 

@@ -21,8 +21,9 @@ namespace Valmetix
     {
         /// <summary>
         /// Seconds added to a reflex point's Time on export when the stimulus was on at that point.
+        /// It lies below the millisecond resolution of Time, so Import can tell it apart.
         /// </summary>
-        public static decimal stimOnMarkerTick = (decimal)0.005;
+        public static decimal stimOnMarkerTick = (decimal)0.0004;
 
         /// <summary>
         /// Reads the tympanogram and reflex curves for one ear, as chosen by isLeft. reflexes stays
@@ -49,7 +50,7 @@ namespace Valmetix
             {
                 // Only the first TympanogramTest is read. Any further tests in the file are
                 // ignored.
-                tympRes = (isLeft) ? new Tympanogram(TympType.Left, metaData.settings) : new Tympanogram(TympType.Right, metaData.settings);
+                tympRes = (isLeft) ? new Tympanogram(TympType.TympL, metaData.settings) : new Tympanogram(TympType.TympR, metaData.settings);
 
                 Admittance_TypeCalculated canalvolume = noah.TympanogramTest[0].CanalVolume?.Item as Admittance_TypeCalculated;
                 AdmittanceCurve_TypeMeasured admCurve = noah.TympanogramTest[0].AdmittanceCurve?.Item as AdmittanceCurve_TypeMeasured;
@@ -61,7 +62,7 @@ namespace Valmetix
                 {
                     tympRes.ECV = (double)canalvolume.AdmittanceValueCalculated.Y;
 
-                    tympRes.status |= TympStateType.isReadFromDevice;
+                    tympRes.status |= TympStateType.EcvValid;
 
                     foreach (AdmittanceValuePointMeasured_Type admPoint in admCurve.MeasuredAdmittancePoints)
                     {
@@ -106,7 +107,7 @@ namespace Valmetix
                 reflexes = new List<Tympanogram>();
                 foreach (ReflexTest_Type reflexTest in noah.ReflexTest)
                 {
-                    Tympanogram reflexRes = (isLeft) ? new Tympanogram(TympType.PostStimLeft, metaData.settings) : new Tympanogram(TympType.PostStimRight, metaData.settings);
+                    Tympanogram reflexRes = (isLeft) ? new Tympanogram(TympType.ReflexL, metaData.settings) : new Tympanogram(TympType.ReflexR, metaData.settings);
 
                     var canalvolumeR = reflexTest.AdmittanceMeasurementCondition.CanalVolume?.Item as Admittance_TypeCalculated;
                     // A reflex with no calculated canal volume gets ECV 1.0. The ECV is rounded to
@@ -167,7 +168,7 @@ namespace Valmetix
                         bool? result = reflexTest.ResultOfReflexTest.Item as bool?;
                         if (result == true)
                         {
-                            reflexRes.status |= TympStateType.ReflexPresent;
+                            reflexRes.status |= TympStateType.ReflexDetected;
                         }
                     }
 
@@ -187,7 +188,7 @@ namespace Valmetix
             List<Tympanogram> tympanograms = new List<Tympanogram>();
             // A tympanogram is exported only if it carries the read-from-device flag. A null
             // tympanogram counts as absent.
-            if (tympData?.isStatusSet(TympStateType.isReadFromDevice) ?? false)
+            if (tympData?.isStatusSet(TympStateType.EcvValid) ?? false)
                 tympanograms.Add(tympData);
 
             List<Tympanogram> ipsiReflexes = new List<Tympanogram>();
@@ -272,7 +273,7 @@ namespace Valmetix
                     }
                 };
 
-                if (tympanograms[i].isStatusSet(TympStateType.hasGradient))
+                if (tympanograms[i].isStatusSet(TympStateType.TwValid))
                 {
                     res.TympanogramTest[i].Gradient = new Gradient_Type()
                     {
@@ -387,7 +388,7 @@ namespace Valmetix
                     // convert to seconds
                     time = (decimal)Math.Round(ticks / 1000.0, 3);
                     // Stimulus-on points are shifted by stimOnMarkerTick. For example, 1.234 s
-                    // becomes 1.239 s.
+                    // becomes 1.2344 s.
                     if (reflex.TraceIsStimOn[i])
                         time += stimOnMarkerTick;
 
@@ -417,7 +418,7 @@ namespace Valmetix
                     ResultOfReflexTest = new ResultOfReflexTest_Type()
                     {
                         ItemElementName = ItemChoiceType.ReflexDetected,
-                        Item = reflex.isStatusSet(TympStateType.ReflexPresent),
+                        Item = reflex.isStatusSet(TympStateType.ReflexDetected),
                     },
                     AdmittanceMeasurementCondition = new AdmittanceMeasurementCondition_Type()
                     {

@@ -45,6 +45,7 @@ namespace Valmetix
         Blocked = 0x4000,
         Open = 0x8000,
         ReflexDetected = 0x10000,
+        ProbeState = Leaky | Unstable | Blocked | Open,
     }
 
     public class Tympanogram

@@ -53,7 +53,7 @@ namespace Valmetix.Core
         private static string FindResourceName()
         {
             //check which files we have and find the one that matches our ApplicationMode
-            string mode = Global.ApplicationMode == ApplicationMode.Audiogram ? "audio" : "tymp";
+            string mode = Global.ApplicationMode == ApplicationMode.nanoAudio ? "audio" : "tymp";
             var assembly = Assembly.GetExecutingAssembly();
             foreach (var r in assembly.GetManifestResourceNames())
             {
