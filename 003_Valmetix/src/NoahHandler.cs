@@ -175,20 +175,20 @@ namespace Valmetix
                                 case 15:
                                     session.PublicDataL = action.GetPublicData();
                                     session.PrivateDataL = action.GetPrivateData();
-                                    session.SessionType = DataStorageType.immitanceData;
+                                    session.SessionType = (int)DataStorageType.Immittance;
                                     break;
 
                                 case 16:
                                     session.PublicDataR = action.GetPublicData();
                                     session.PrivateDataR = action.GetPrivateData();
-                                    session.SessionType = DataStorageType.immitanceData;
+                                    session.SessionType = (int)DataStorageType.Immittance;
                                     break;
 
                                     // nanoAudio
                                 case 1:
                                     session.PublicDataL = action.GetPublicData();
                                     session.PrivateDataL = action.GetPrivateData();
-                                    session.SessionType = DataStorageType.audiometryData;
+                                    session.SessionType = (int)DataStorageType.Audio;
                                     break;
                             }
                         }
@@ -293,7 +293,7 @@ namespace Valmetix
             var description16 = "nanoTymp Immittance - Right"; // Name packages import manager
 
             // If nanoAudio chosen
-            if (type == DataStorageType.audiometryData)
+            if (type == DataStorageType.Audio)
             {
                 // Audiometry data has a single record: code 1, format 502. If data1 is missing,
                 // data2 is moved into it, and data2 is always dropped, so no right-ear action is
