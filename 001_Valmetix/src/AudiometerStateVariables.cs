@@ -38,6 +38,10 @@ namespace Valmetix
         ReflexInit,//10
         ReflexPreStim,//11
         Reflex,//12
+        None,//13
+        PumpUnitTest1,//14
+        PumpUnitTest2,//15
+        PumpUnitTest3,//16
     }
 
     public struct ReflexVariables

@@ -98,7 +98,7 @@ namespace Valmetix
         /// Without protocol settings the test runs -200..200 daPa at 100 daPa/s with a 226 Hz probe
         /// tone.
         /// </summary>
-        public Tympanogram(TympType tymp_Type, ProtocolSettings protocolSettings = null)
+        public Tympanogram(TympType tymp_Type = TympType.TympL, ProtocolSettings protocolSettings = null)
         {
             settings.pressureMax = protocolSettings?.MaxPressure ?? 200;
             settings.pressureMin = protocolSettings?.MinPressure ?? -200;

@@ -7,6 +7,7 @@ using Himsa.Noah.Modules;
 using Microsoft.Win32;
 using Valmetix.LocalDataStorage;
 using Xunit;
+using static Valmetix.Tests.MessageBoxes;
 
 namespace Valmetix.DataHandler.Noah.Tests
 {
@@ -45,26 +46,6 @@ namespace Valmetix.DataHandler.Noah.Tests
             handler.PatientSelected += (s, e) => patients.Add(e);
             handler.SessionSelected += (s, e) => sessions.Add(e);
             return handler;
-        }
-
-        /// <summary>Answers the next message box with the given button and returns its caption.</summary>
-        static string Answer(DialogResult answer, System.Action call)
-        {
-            string caption = null;
-            using (var timer = new Timer { Interval = 100 })
-            {
-                timer.Tick += (s, e) =>
-                {
-                    var box = Application.OpenForms.Cast<Form>().LastOrDefault();
-                    if (box == null) return;
-                    caption = box.Text;
-                    box.DialogResult = answer;
-                    box.Close();
-                };
-                timer.Start();
-                call();
-            }
-            return caption;
         }
 
         [Fact]
