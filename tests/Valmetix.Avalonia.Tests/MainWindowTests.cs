@@ -8,6 +8,7 @@ using Avalonia.Controls.ApplicationLifetimes;
 using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
 using Avalonia.Input;
+using Avalonia.LogicalTree;
 using Avalonia.Threading;
 using Valmetix.Avalonia;
 using Xunit;
@@ -132,7 +133,7 @@ namespace Valmetix.Avalonia.Tests
             window.Close();
             Dispatcher.UIThread.RunJobs();
             var box = window.OwnedWindows.OfType<MessageBox>().Single();
-            box.GetLogicalDescendantsButtons().Single(b => (string)b.Content == answer.ToString()).RaiseEvent(new global::Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
+            box.GetLogicalDescendants().OfType<Button>().Single(b => (string)b.Content == answer.ToString()).RaiseEvent(new global::Avalonia.Interactivity.RoutedEventArgs(Button.ClickEvent));
             Dispatcher.UIThread.RunJobs();
             Assert.Equal(closes, closed);
             Assert.Equal(closes, CommonSettings.Load().CustomerReportTitle == "asked " + answer);
@@ -147,11 +148,5 @@ namespace Valmetix.Avalonia.Tests
             Assert.False(window.IsVisible);
             Assert.Equal("saved on close", CommonSettings.Load().CustomerReportFooter);
         }
-    }
-
-    static class Buttons
-    {
-        public static System.Collections.Generic.IEnumerable<Button> GetLogicalDescendantsButtons(this Window w) =>
-            global::Avalonia.LogicalTree.LogicalExtensions.GetLogicalDescendants(w).OfType<Button>();
     }
 }
