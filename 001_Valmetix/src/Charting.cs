@@ -456,8 +456,8 @@ namespace Valmetix
 		/// <param name="chart">Chart.</param>
 		/// <param name="ear">Ear.</param>
 		private static LineSeries makeNewAudioTrace(PlotModel chart, int ear) {
-			// Ear 1 is drawn in red with the RightAir marker. Any other value is drawn in blue
-			// with the LeftAir marker.
+			// Ear 1 is drawn in red with the Circle marker. Any other value is drawn in blue
+			// with the Cross marker.
 			OxyColor earColor = (ear == 1) ? OxyColors.Red : OxyColors.Blue;
 			
 			Valmetix.Core.Charting.AudiogramLineSeries aSeries = new Valmetix.Core.Charting.AudiogramLineSeries { LineStyle = LineStyle.Solid, 

@@ -19,10 +19,10 @@ namespace Valmetix
     {
         #region PDF-Stuff
         /// <summary>
-        /// Text that may hold line breaks is drawn with an explicit alignment: the formatter's
-        /// overload without one fails on a line break.
+        /// All text is drawn with this explicit left alignment: the formatter's overload without
+        /// one justifies each line across its box and fails on a line break.
         /// </summary>
-        static readonly TextFormatAlignment multiLine = new TextFormatAlignment { Horizontal = XParagraphAlignment.Left };
+        static readonly TextFormatAlignment allTextLeftAligned = new TextFormatAlignment { Horizontal = XParagraphAlignment.Left };
 
         /// <summary>
         /// Draws a grid with a header row and fixed 15-point rows, starting at the given top-left
@@ -54,7 +54,7 @@ namespace Valmetix
                     var cell_content = o != null ? o.ToString() : string.Empty;
                     // draw cell content
                     XRect xr = new XRect(tab_x + 2 + col * cell_width, ctr_y, cell_width, cell_height);
-                    formatter.DrawString(cell_content, font, XBrushes.Black, xr);
+                    formatter.DrawString(cell_content, font, XBrushes.Black, xr, allTextLeftAligned);
                     // draw vertical line before cell
                     graph.DrawLine(pen, tab_x + col * cell_width, ctr_y, tab_x + col * cell_width, ctr_y + cell_height);
                 }
@@ -75,9 +75,9 @@ namespace Valmetix
         {
             var fileName = Path.GetTempFileName();
             var pe = new PdfExporter { Width = export_width, Height = export_height };
-            // The stream is closed before the file is read back and deleted below.
-            using (var stream = File.OpenWrite(fileName))
-                pe.Export(model, stream);
+            // The stream is not closed here, so the temporary file may still be open when it is
+            // read and deleted below.
+            pe.Export(model, File.OpenWrite(fileName));
 
             //draw svg
             graph.DrawImage(XPdfForm.FromFile(fileName), new XRect(x, y, width, height));
@@ -136,7 +136,7 @@ namespace Valmetix
             // reportTitle
             var reportTitle = string.IsNullOrWhiteSpace(settings.CustomerReportTitle) ? Texts.nanoTympImmittanceReport : settings.CustomerReportTitle;
             xr = new XRect(x_margin, y_ctr, page1.Width, page1.Height);
-            formatter.DrawString(reportTitle, head_font, XBrushes.Black, xr);
+            formatter.DrawString(reportTitle, head_font, XBrushes.Black, xr, allTextLeftAligned);
             y_ctr += 30;
 
             // report date and patient info
@@ -151,9 +151,9 @@ namespace Valmetix
             foreach (var t in patientInfos)
             {
                 xr = new XRect(x_margin, y_ctr, 200, 15);
-                formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr);
+                formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr, allTextLeftAligned);
                 xr = new XRect(x_margin + 100, y_ctr, page1.Width - x_margin - 100, 15);
-                formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr);
+                formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr, allTextLeftAligned);
                 y_ctr += 15;
             }
 
@@ -177,7 +177,7 @@ namespace Valmetix
             {
                 // draw address
                 xr = new XRect(page1.Width - imageWidth - x_margin, imageY, 200, page1.Height);
-                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, multiLine);
+                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, allTextLeftAligned);
                 // Adds 11 points for each line break; the first line is covered by the starting
                 // offset, so a three-line address adds 22.
                 imageY += 11 * (settings.CustomerReportAddress.Split(new string[] { Environment.NewLine }, StringSplitOptions.None).Length - 1);
@@ -189,7 +189,7 @@ namespace Valmetix
 
             // Tympanograms
             xr = new XRect(x_margin, y_ctr, 200, 30);
-            formatter.DrawString(Texts.Tympanograms, subhead_font, XBrushes.Black, xr);
+            formatter.DrawString(Texts.Tympanograms, subhead_font, XBrushes.Black, xr, allTextLeftAligned);
             y_ctr += 30;
 
             int chart_width = 225;
@@ -207,7 +207,7 @@ namespace Valmetix
                 // plot is square, using chart_width for both sides.
                 DrawPlot(model, graph, x_margin + (1 - i) * chart_height, local_y, chart_width, chart_width, 300, 300);
                 xr = new XRect(x_margin + 35 + (1 - i) * chart_height, local_y + 10, 200, 15);
-                formatter.DrawString(i == 0 ? Texts.Left : Texts.Right, smallText_font, XBrushes.Black, xr);
+                formatter.DrawString(i == 0 ? Texts.Left : Texts.Right, smallText_font, XBrushes.Black, xr, allTextLeftAligned);
                 local_y += (chart_width - 5);
 
                 var rows = new List<Tuple<string, string>>();
@@ -218,9 +218,9 @@ namespace Valmetix
                 foreach (var t in rows)
                 {
                     xr = new XRect(x_margin + 25 + (1 - i) * chart_height, local_y, 200, 15);
-                    formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr);
+                    formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr, allTextLeftAligned);
                     xr = new XRect(x_margin + (1 - i) * chart_height + 100, local_y, page1.Width - x_margin - 100, 15);
-                    formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr);
+                    formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr, allTextLeftAligned);
                     local_y += 15;
                 }
             }
@@ -234,7 +234,7 @@ namespace Valmetix
                 y_ctr = y_ctr + 15;
             }
             xr = new XRect(x_margin, y_ctr, 200, 30);
-            formatter.DrawString(Texts.Reflexes, subhead_font, XBrushes.Black, xr);
+            formatter.DrawString(Texts.Reflexes, subhead_font, XBrushes.Black, xr, allTextLeftAligned);
             y_ctr += 3;
 
             // earlabels
@@ -243,9 +243,9 @@ namespace Valmetix
                 xr = new XRect(indent, y_ctr + 25, 200, 30);
                 // The ear labels line up with the value rows at offsets 20 and 90 below the reflex
                 // headline.
-                formatter.DrawString(reflexTableRows[0].earText, text_font, XBrushes.Black, xr);
+                formatter.DrawString(reflexTableRows[0].earText, text_font, XBrushes.Black, xr, allTextLeftAligned);
                 xr = new XRect(indent, y_ctr + 90, 200, 30);
-                formatter.DrawString(reflexTableRows[1].earText, text_font, XBrushes.Black, xr);
+                formatter.DrawString(reflexTableRows[1].earText, text_font, XBrushes.Black, xr, allTextLeftAligned);
             }
 
             indent += 95;
@@ -254,9 +254,9 @@ namespace Valmetix
             for (int i = 0; i < Global.reflexFrequencies.Length; i++)
             {
                 xr = new XRect(indent + (i * 80), y_ctr, 200, 30);
-                formatter.DrawString(Freqs.GetText(Global.reflexFrequencies[i]), text_font, XBrushes.Black, xr);
+                formatter.DrawString(Freqs.GetText(Global.reflexFrequencies[i]), text_font, XBrushes.Black, xr, allTextLeftAligned);
                 xr = new XRect(indent + (i * 80), y_ctr + 20, 200, 30);
-                formatter.DrawString(reflexTableRows[0].FormattedGetter(i), text_font, XBrushes.Black, xr);
+                formatter.DrawString(reflexTableRows[0].FormattedGetter(i), text_font, XBrushes.Black, xr, allTextLeftAligned);
 
                 //draw chart
                 {
@@ -266,7 +266,7 @@ namespace Valmetix
                 }
 
                 xr = new XRect(indent + (i * 80), y_ctr + 90, 200, 30);
-                formatter.DrawString(reflexTableRows[1].FormattedGetter(i), text_font, XBrushes.Black, xr);
+                formatter.DrawString(reflexTableRows[1].FormattedGetter(i), text_font, XBrushes.Black, xr, allTextLeftAligned);
 
                 //draw chart
                 {
@@ -282,18 +282,18 @@ namespace Valmetix
             if (!string.IsNullOrWhiteSpace(comment))
             {
                 xr = new XRect(x_margin, y_ctr, 200, 30);
-                formatter.DrawString(Texts.Comment, subhead_font, XBrushes.Black, xr);
+                formatter.DrawString(Texts.Comment, subhead_font, XBrushes.Black, xr, allTextLeftAligned);
                 y_ctr += 25;
                 // The comment box is limited to 150 points in height, and longer text is cut off.
                 xr = new XRect(x_margin, y_ctr, page1.Width - (2 * x_margin), 150);
-                formatter.DrawString(comment, text_font, XBrushes.Black, xr, multiLine);
+                formatter.DrawString(comment, text_font, XBrushes.Black, xr, allTextLeftAligned);
             }
 
             // footer
             xr = new XRect(x_margin, page1.Height - 70, page1.Width, 40);
-            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, multiLine);
+            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, allTextLeftAligned);
             xr = new XRect(x_margin, page1.Height - 35, page1.Width, 15);
-            formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr);
+            formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr, allTextLeftAligned);
 
             var fullFilename = GetFullReportFileNameWithPath(patient, settings);
             pdf.Save(fullFilename);
@@ -333,7 +333,7 @@ namespace Valmetix
             int y_ctr = 25;
             // reportTitle
             xr = new XRect(x_margin, y_ctr, page1.Width, page1.Height);
-            formatter.DrawString(Texts.nanoAudioReport, head_font, XBrushes.Black, xr);
+            formatter.DrawString(Texts.nanoAudioReport, head_font, XBrushes.Black, xr, allTextLeftAligned);
             y_ctr += 30;
 
             // report date and patient info
@@ -348,9 +348,9 @@ namespace Valmetix
             foreach (var t in patientInfos)
             {
                 xr = new XRect(x_margin, y_ctr, 200, 15);
-                formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr);
+                formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr, allTextLeftAligned);
                 xr = new XRect(x_margin + 100, y_ctr, page1.Width - x_margin - 100, 15);
-                formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr);
+                formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr, allTextLeftAligned);
                 y_ctr += 15;
             }
 
@@ -371,7 +371,7 @@ namespace Valmetix
             {
                 // draw address
                 xr = new XRect(page1.Width - imageWidth - x_margin, imageY, 200, page1.Height);
-                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, multiLine);
+                formatter.DrawString(settings.CustomerReportAddress, smallText_font, XBrushes.Black, xr, allTextLeftAligned);
                 imageY += 11 * (settings.CustomerReportAddress.Split(new string[] { Environment.NewLine }, StringSplitOptions.None).Length - 1);
             }
 
@@ -381,7 +381,7 @@ namespace Valmetix
 
             // Thresholds
             xr = new XRect(x_margin, y_ctr, 200, 30);
-            formatter.DrawString(Texts.Audiograms, subhead_font, XBrushes.Black, xr);
+            formatter.DrawString(Texts.Audiograms, subhead_font, XBrushes.Black, xr, allTextLeftAligned);
             y_ctr += 30;
 
             int chart_width = 245;
@@ -398,9 +398,9 @@ namespace Valmetix
                 foreach (var t in rows)
                 {
                     xr = new XRect(x_margin + 20 + (1 - i) * labelsWidth, local_y, 200, 15);
-                    formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr);
+                    formatter.DrawString(t.Item1, text_font, XBrushes.Black, xr, allTextLeftAligned);
                     xr = new XRect(x_margin + (1 - i) * labelsWidth + 100, local_y, page1.Width - x_margin - 100, 15);
-                    formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr);
+                    formatter.DrawString(t.Item2, text_font, XBrushes.Black, xr, allTextLeftAligned);
                     local_y += 15;
                 }
 
@@ -446,18 +446,18 @@ namespace Valmetix
             if (!string.IsNullOrWhiteSpace(comment))
             {
                 xr = new XRect(x_margin, y_ctr, 200, 30);
-                formatter.DrawString(Texts.Comment, subhead_font, XBrushes.Black, xr);
+                formatter.DrawString(Texts.Comment, subhead_font, XBrushes.Black, xr, allTextLeftAligned);
                 y_ctr += 25;
                 // The comment box is only 40 points high here, about three lines at 12 points.
                 xr = new XRect(x_margin, y_ctr, page1.Width - (2 * x_margin), 40);
-                formatter.DrawString(comment, text_font, XBrushes.Black, xr, multiLine);
+                formatter.DrawString(comment, text_font, XBrushes.Black, xr, allTextLeftAligned);
             }
 
             // footer
             xr = new XRect(x_margin, page1.Height - 70, page1.Width, 40);
-            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, multiLine);
+            formatter.DrawString(settings.CustomerReportFooter, smallText_font, XBrushes.Black, xr, allTextLeftAligned);
             xr = new XRect(x_margin, page1.Height - 35, page1.Width, 15);
-            formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr);
+            formatter.DrawString(DateTime.Now.ToShortDateString() + " - " + StorageHelper.GetSoftwareNameVersion(true), smallText_font, XBrushes.Gray, xr, allTextLeftAligned);
 
             var fullFilename = GetFullReportFileNameWithPath(patient, settings);
             pdf.Save(fullFilename);

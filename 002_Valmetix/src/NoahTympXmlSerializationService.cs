@@ -55,7 +55,7 @@ namespace Valmetix
                 Admittance_TypeCalculated canalvolume = noah.TympanogramTest[0].CanalVolume?.Item as Admittance_TypeCalculated;
                 AdmittanceCurve_TypeMeasured admCurve = noah.TympanogramTest[0].AdmittanceCurve?.Item as AdmittanceCurve_TypeMeasured;
 
-                // Trace, ECV and the read-from-device flag are set only when both the measured
+                // Trace, ECV and the EcvValid flag are set only when both the measured
                 // curve and the calculated canal volume are present. Otherwise an empty
                 // tympanogram is returned.
                 if (admCurve != null && canalvolume != null)
@@ -159,7 +159,7 @@ namespace Valmetix
                     }
 
                     reflexRes.detectReflex();
-                    // Status is cleared after detectReflex, so ReflexPresent ends up set only from
+                    // Status is cleared after detectReflex, so ReflexDetected ends up set only from
                     // the file's own result.
                     reflexRes.status = 0;
 
@@ -186,7 +186,7 @@ namespace Valmetix
         public static AcousticImmittanceAssessment ConvertToNoah(Tympanogram tympData, List<Tympanogram>[] reflexData, HIDReportConfig instrumentData = null)
         {
             List<Tympanogram> tympanograms = new List<Tympanogram>();
-            // A tympanogram is exported only if it carries the read-from-device flag. A null
+            // A tympanogram is exported only if it carries the EcvValid flag. A null
             // tympanogram counts as absent.
             if (tympData?.isStatusSet(TympStateType.EcvValid) ?? false)
                 tympanograms.Add(tympData);

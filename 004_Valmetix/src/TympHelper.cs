@@ -13,7 +13,7 @@ namespace Valmetix
 
         public static string GetEcvText(Tympanogram testInformation)
         {
-            if (!testInformation.isStatusSet(TympStateType.EcvValid))
+            if (testInformation?.isStatusSet(TympStateType.EcvValid) != true)
             {
                 return string.Empty;
             }
@@ -26,7 +26,7 @@ namespace Valmetix
         public static string GetPeakText(Tympanogram testInformation)
         {
             var typeStr = GetTympType(testInformation);
-            if (!testInformation.isStatusSet(TympStateType.EcvValid))
+            if (testInformation?.isStatusSet(TympStateType.EcvValid) != true)
             {
                 return typeStr;
             }
@@ -103,7 +103,7 @@ namespace Valmetix
         {
             string tympType = string.Empty;
 
-            if (!testInformation.isStatusSet(TympStateType.EcvValid) || testInformation.settings.tone_freq != 226)
+            if (testInformation?.isStatusSet(TympStateType.EcvValid) != true || testInformation.settings.tone_freq != 226)
             {
                 return tympType;
             }

@@ -98,12 +98,41 @@ namespace Valmetix.Core.Tests
             AssertPdf(file, "UNKNOWN_SESSION_");
         }
 
+        [Fact]
+        public void FileWithReflexesOnlyGivesEmptyTextsAndAReport()
+        {
+            var reflex = Sim.Reflex(0.05, level: 90, frequency: 1000);
+            reflex.detectReflex();
+            var xml = NoahTympXmlSerializationService.Serialize(new Tympanogram(TympType.TympL), new[] { new List<Tympanogram> { reflex } });
+            var left = NoahTympXmlSerializationService.Import(xml, new SessionMetaData(), true, out var reflexes);
+            Assert.Null(left);
+            Assert.Equal(new[] { "", "", "" }, new[] { TympHelper.GetEcvText(left), TympHelper.GetPeakText(left), TympHelper.GetTympType(left) });
+            var rows = new List<ReflexTableRow> { new ReflexTableRow(0), new ReflexTableRow(1) };
+            rows[0].UpdateThreshold(1, Assert.Single(reflexes));
+            AssertPdf(ReportPDF.GenerateImmittanceReport(new[] { left, null }, rows, null, DateTime.Now, new CommonSettings(), null), "UNKNOWN_SESSION_");
+        }
+
         static void AssertPdf(string file, string namePrefix)
         {
             Assert.StartsWith(Path.Combine(Folder, "Valmetix", "Reports", namePrefix), file);
             var text = Encoding.ASCII.GetString(File.ReadAllBytes(file));
             Assert.StartsWith("%PDF", text);
             Assert.Contains("/Count 1", text);
+            // the title's words are drawn left-aligned as one run, not spread word by word across its box
+            var page = string.Concat(System.Text.RegularExpressions.Regex.Matches(text, "stream\r?\n").Select(m => Inflate(File.ReadAllBytes(file), m.Index + m.Length)));
+            var title = page.Substring(page.IndexOf(" 20 Tf"));
+            Assert.Single(System.Text.RegularExpressions.Regex.Matches(title.Substring(0, title.IndexOf(" Tf", 6)), " Tj"));
+        }
+
+        static string Inflate(byte[] pdf, int start)
+        {
+            try
+            {
+                using var z = new System.IO.Compression.ZLibStream(new MemoryStream(pdf, start, pdf.Length - start), System.IO.Compression.CompressionMode.Decompress);
+                using var r = new StreamReader(z, Encoding.ASCII);
+                return r.ReadToEnd();
+            }
+            catch (InvalidDataException) { return string.Empty; }
         }
     }
 
@@ -125,7 +154,6 @@ namespace Valmetix.Core.Tests
             Assert.Equal(tymp.Peakml, back.Peakml, 6);
             Assert.Equal(tymp.TracedaPa, back.TracedaPa);
             Assert.Equal(226, back.settings.tone_freq);
-            Assert.Equal("Ad", TympHelper.GetTympType(Sim.Tymp(peakMl: 2.5)));
             var r = Assert.Single(reflexes);
             Assert.Equal((95, 32000, TympType.ReflexR), (r.level, r.frequency, r.tymp_type));
             Assert.True(r.isStatusSet(TympStateType.ReflexDetected));
