@@ -12,7 +12,6 @@ namespace Valmetix.Avalonia
     [Flags]
     public enum MessageBoxButtons
     {
-        Ok = 1,
         Yes = 2,
         No = 4,
     }
@@ -32,7 +31,7 @@ namespace Valmetix.Avalonia
             foreach (MessageBoxButtons button in Enum.GetValues(typeof(MessageBoxButtons)))
             {
                 if (!buttons.HasFlag(button)) continue;
-                var btn = new Button { Name = "btn" + button, Content = button.ToString(), MinWidth = 60 };
+                var btn = new Button { Content = button.ToString(), MinWidth = 60 };
                 btn.Click += (s, e) =>
                 {
                     result = button;

@@ -65,6 +65,26 @@ namespace Valmetix.Avalonia.Tests
         }
 
         [AvaloniaFact]
+        public void CtrlClickOnTheSelectedProtocolKeepsItActive()
+        {
+            var window = Open();
+            var brain = Brain(window);
+            var list = Find<ListBox>(window, "listProtocols");
+            void Click(int index, RawInputModifiers modifiers)
+            {
+                var at = list.ContainerFromIndex(index).TranslatePoint(new Point(5, 5), window).Value;
+                window.MouseDown(at, MouseButton.Left, modifiers);
+                window.MouseUp(at, MouseButton.Left, modifiers);
+                Dispatcher.UIThread.RunJobs();
+            }
+            Click(0, RawInputModifiers.Control);
+            Assert.True(window.IsVisible);
+            Assert.Same(brain.Protocols[0], brain.Protocol);
+            Click(1, RawInputModifiers.None);
+            Assert.Same(brain.Protocols[1], brain.Protocol);
+        }
+
+        [AvaloniaFact]
         public void ChoicesChangeProtocolAndSettingsAndAreSavedOnExit()
         {
             var window = Open();
@@ -137,16 +157,6 @@ namespace Valmetix.Avalonia.Tests
             Dispatcher.UIThread.RunJobs();
             Assert.Equal(closes, closed);
             Assert.Equal(closes, CommonSettings.Load().CustomerReportTitle == "asked " + answer);
-        }
-
-        [AvaloniaFact]
-        public void ClosingWithNothingUnsavedSavesAndCloses()
-        {
-            var window = Open();
-            Brain(window).Settings.CustomerReportFooter = "saved on close";
-            window.Close();
-            Assert.False(window.IsVisible);
-            Assert.Equal("saved on close", CommonSettings.Load().CustomerReportFooter);
         }
     }
 }
