@@ -1,7 +1,8 @@
 // STAND-IN for the NOAH host program and its module API (Himsa.Noah.Modules). The host is not
 // rebuilt: this is a plain in-process stand-in with the members the NOAH data handler (003)
 // calls. What the host itself does (a patient selected, a launch on a saved session, a
-// notification sent) is done by the caller through NoahHost.
+// notification sent, the user opening another patient, NOAH closing) is done by the caller
+// through NoahHost.
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -42,6 +43,26 @@ namespace Himsa.Noah.Modules
         {
             foreach (var api in Connected.ToList())
                 api.EventPublisher.Raise(new NotifyEventArgs { Notification = notification });
+        }
+
+        /// <summary>The user opens another patient: each connected module is asked first, and one
+        /// that says no keeps the current patient. Returns whether the patient was opened.</summary>
+        public static bool OpenPatient(Patient patient)
+        {
+            if (!Connected.ToList().All(api => api.CallbackHandler.CanSwitchPatient()))
+                return false;
+            SelectPatient(patient);
+            Send(NotificationType.PatientChanged);
+            return true;
+        }
+
+        /// <summary>NOAH closes: each connected module is asked, and one that accepts is told that
+        /// its connection is terminated.</summary>
+        public static void Close()
+        {
+            foreach (var api in Connected.ToList())
+                if (api.CallbackHandler.AcceptToDisconnect())
+                    api.EventPublisher.Raise(new NotifyEventArgs { Notification = NotificationType.ConnectionTerminated });
         }
 
         /// <summary>Back to a host with no modules, patient or launch.</summary>
@@ -152,6 +173,7 @@ namespace Himsa.Noah.Modules
         public EventPublisher EventPublisher { get; } = new EventPublisher();
         public Patient CurrentPatient => NoahHost.CurrentPatient;
         public Session CurrentSession => NoahHost.CurrentSession;
+        internal ICallbackHandler CallbackHandler { get; private set; }
 
         /// <summary>Connects a registered module; moduleId is ManufacturerId * 65536 + ModuleId.</summary>
         public ConnectRes Connect(int moduleId, ICallbackHandler callbackHandler, bool b1, bool b2)
@@ -160,6 +182,7 @@ namespace Himsa.Noah.Modules
                 return ConnectRes.NoRegInfoDisabled;
             if (!NoahHost.Connected.Contains(this))
                 NoahHost.Connected.Add(this);
+            CallbackHandler = callbackHandler;
             return ConnectRes.Ok;
         }
 

@@ -29,13 +29,13 @@ namespace Valmetix.DataHandler.Noah.Tests
 
         public void Dispose()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\HIMSA", false);
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\WOW6432Node", false);
+            Registry.LocalMachine.DeleteSubKeyTree(Key, false);
+            Registry.LocalMachine.DeleteSubKeyTree(Key32, false);
         }
 
-        static void SetInstalled(string key, object value)
+        void SetInstalled(string key, object value)
         {
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\HIMSA", false);
+            Dispose();
             using (var k = Registry.LocalMachine.CreateSubKey(key))
                 k.SetValue("Installed", value);
         }
@@ -63,7 +63,7 @@ namespace Valmetix.DataHandler.Noah.Tests
         [Fact]
         public void NotInstalledDoesNotConnect()
         {
-            Registry.LocalMachine.DeleteSubKeyTree(@"SOFTWARE\HIMSA", false);
+            Dispose();
             Assert.False(Handler().Connect());
             Assert.Empty(NoahHost.RegisteredModules);
         }
@@ -193,16 +193,35 @@ namespace Valmetix.DataHandler.Noah.Tests
         }
 
         [Theory]
-        [InlineData(DialogResult.Yes, true)]
-        [InlineData(DialogResult.No, false)]
-        public void CallbacksAskTheUser(DialogResult answer, bool expected)
+        [InlineData(DialogResult.Yes, "Bob")]
+        [InlineData(DialogResult.No, "Ann")]
+        public void OpeningAnotherPatientInNoahAsksTheModule(DialogResult answer, string selected)
         {
-            var callbacks = new NoahCallbackHandler();
-            bool result = !expected;
-            Assert.Equal("Message from NOAH.", Answer(answer, () => result = callbacks.CanSwitchPatient()));
-            Assert.Equal(expected, result);
-            Answer(answer, () => result = callbacks.AcceptToDisconnect());
-            Assert.Equal(expected, result);
+            NoahHost.SelectPatient(ann);
+            var handler = Handler();
+            handler.Connect();
+            var bob = new Patient { FirstName = "Bob", LastName = "Ray" };
+            Assert.Equal("Message from NOAH.", Answer(answer, () => NoahHost.OpenPatient(bob)));
+            Assert.Equal(selected, patients.Last().patient.Firstname);
+            Assert.Equal(selected, NoahHost.CurrentPatient.FirstName);
+        }
+
+        [Theory]
+        [InlineData(DialogResult.Yes, false)]
+        [InlineData(DialogResult.No, true)]
+        public void ClosingNoahAsksTheModuleToDisconnect(DialogResult answer, bool keepsRunning)
+        {
+            Handler().Connect();
+            bool running = false;
+            using (var close = new Timer { Interval = 10 })
+            using (var after = new Timer { Interval = 500 })
+            {
+                close.Tick += (s, e) => { close.Stop(); Answer(answer, NoahHost.Close); after.Start(); };
+                after.Tick += (s, e) => { after.Stop(); running = true; Application.ExitThread(); };
+                close.Start();
+                Application.Run();
+            }
+            Assert.Equal(keepsRunning, running);
         }
     }
 }
