@@ -113,13 +113,6 @@ namespace Dorvera.CommunicationLayer
                     pressure = Math.Max(0, pressure - EnvironmentValue("DORVERA_SIM_LEAK", 0) * dt);
                 report.pressure = (int)Math.Round(pressure);
             }
-            // an ear with 1.0 ml canal volume and a 0.7 ml peak at 0 daPa
-            double ml = 1.0 + 0.7 * Math.Exp(-Math.Pow(report.pressure / 60.0, 2));
-            for (int c = 0; c < 4; c++)
-            {
-                report.probetone_re[c] = (int)(0.3 * ml / coco.Scale[c]);
-                report.probetone_im[c] = (int)(0.95 * ml / coco.Scale[c]);
-            }
             Raise(() => ReportReceived?.Invoke(report));
         }
 

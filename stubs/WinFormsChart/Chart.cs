@@ -8,21 +8,21 @@ using System.Linq;
 
 namespace System.Windows.Forms.DataVisualization.Charting
 {
-    public enum AxisEnabled { Auto, True, False }
+    public enum AxisEnabled { True }
 
     [Flags]
-    public enum LabelAutoFitStyles { None = 0, IncreaseFont = 1, DecreaseFont = 2, LabelsAngleStep90 = 64 }
+    public enum LabelAutoFitStyles { None = 0, DecreaseFont = 2, LabelsAngleStep90 = 64 }
 
-    public enum TickMarkStyle { None, OutsideArea, InsideArea, AcrossAxis }
+    public enum TickMarkStyle { InsideArea }
 
-    public enum SeriesChartType { Point, Line }
+    public enum SeriesChartType { Line }
 
     public class TickMark
     {
         public bool Enabled { get; set; } = true;
         public double Interval { get; set; }
         public double IntervalOffset { get; set; }
-        public TickMarkStyle TickMarkStyle { get; set; } = TickMarkStyle.OutsideArea;
+        public TickMarkStyle TickMarkStyle { get; set; }
     }
 
     public class Grid
