@@ -115,11 +115,12 @@ namespace Valmetix.Core.Tests
         static void AssertPdf(string file, string namePrefix)
         {
             Assert.StartsWith(Path.Combine(Folder, "Valmetix", "Reports", namePrefix), file);
-            var text = Encoding.ASCII.GetString(File.ReadAllBytes(file));
+            var bytes = File.ReadAllBytes(file);
+            var text = Encoding.ASCII.GetString(bytes);
             Assert.StartsWith("%PDF", text);
             Assert.Contains("/Count 1", text);
             // the title's words are drawn left-aligned as one run, not spread word by word across its box
-            var page = string.Concat(System.Text.RegularExpressions.Regex.Matches(text, "stream\r?\n").Select(m => Inflate(File.ReadAllBytes(file), m.Index + m.Length)));
+            var page = string.Concat(System.Text.RegularExpressions.Regex.Matches(text, "stream\r?\n").Select(m => Inflate(bytes, m.Index + m.Length)));
             var title = page.Substring(page.IndexOf(" 20 Tf"));
             Assert.Single(System.Text.RegularExpressions.Regex.Matches(title.Substring(0, title.IndexOf(" Tf", 6)), " Tj"));
         }
