@@ -211,7 +211,7 @@ namespace Valmetix
 					DataPoint point;
 					
 					// A pressure of Int16.MaxValue, or an ECV of zero, marks a sample that cannot
-					// be plotted. A default DataPoint is added in its place so that the indices
+					// be plotted. An undefined DataPoint is added in its place so that the indices
 					// stay aligned with TracedaPa and the line is broken at that spot.
 					if ((testInformation.TracedaPa[i] != Int16.MaxValue) && (testInformation.ECV != 0))
 					{
@@ -219,7 +219,7 @@ namespace Valmetix
 						if (toneFrequency == 226) { point = new DataPoint(testInformation.TracedaPa[i], testInformation.TraceY[i] - testInformation.ECV); }
 						else { point = new DataPoint(testInformation.TracedaPa[i], testInformation.TraceY[i]); }
 					}
-					else { point = new DataPoint(); }
+					else { point = DataPoint.Undefined; }
 					
                     ser.Points.Add(point);
                 }
@@ -237,7 +237,7 @@ namespace Valmetix
 				        {
 							ImageSource = childModeDecreasing,
 				            X = new PlotLength(testInformation.TracedaPa[lastIdx], PlotLengthUnit.Data),
-				            Y = new PlotLength(testInformation.TraceY[lastIdx] - testInformation.ECV, PlotLengthUnit.Data),
+				            Y = new PlotLength(testInformation.TraceY[lastIdx] - (toneFrequency == 226 ? testInformation.ECV : 0), PlotLengthUnit.Data),
 				            Width = new PlotLength(64, PlotLengthUnit.ScreenUnits),
 				            HorizontalAlignment = HorizontalAlignment.Center,
 				            VerticalAlignment = VerticalAlignment.Bottom
@@ -662,9 +662,10 @@ namespace Valmetix
 		/// <param name="reflex">Reflex.</param>
 		public static void DrawSimpleReflex(PlotModel chart, Tympanogram reflex)
 		{
-			// Unlike the other charts, the axes here are added on every call and never cleared.
-			// Axes from earlier calls remain on the chart.
+			// The axes are built anew on every call, replacing those of an earlier call.
 			if (chart == null) { return; }
+
+			chart.Axes.Clear();
 
 			LinearAxis horizAxis = new LinearAxis
 	         {

@@ -75,9 +75,8 @@ namespace Valmetix
         {
             var fileName = Path.GetTempFileName();
             var pe = new PdfExporter { Width = export_width, Height = export_height };
-            // The stream is not closed here, so the temporary file may still be open when it is
-            // read and deleted below.
-            pe.Export(model, File.OpenWrite(fileName));
+            // The stream is closed before the temporary file is read and deleted below.
+            using (var stream = File.OpenWrite(fileName)) pe.Export(model, stream);
 
             //draw svg
             graph.DrawImage(XPdfForm.FromFile(fileName), new XRect(x, y, width, height));
@@ -171,6 +170,7 @@ namespace Valmetix
                 graph.DrawImage(logo, page1.Width - imageWidth - x_margin, imageY, logo.PixelWidth * scale, logo.PixelHeight * scale);
                 // Moves the address block below the logo with a 10-point gap.
                 imageY += (int)(logo.PixelHeight * scale) + 10;
+                logo.Dispose();
             }
 
             if (!string.IsNullOrWhiteSpace(settings.CustomerReportAddress))
@@ -365,6 +365,7 @@ namespace Valmetix
                 var scale = Math.Min(imageWidth / logo.PixelWidth, imageWidth / logo.PixelHeight);
                 graph.DrawImage(logo, page1.Width - imageWidth - x_margin, imageY, logo.PixelWidth * scale, logo.PixelHeight * scale);
                 imageY += (int)(logo.PixelHeight * scale) + 10;
+                logo.Dispose();
             }
 
             if (!string.IsNullOrWhiteSpace(settings.CustomerReportAddress))

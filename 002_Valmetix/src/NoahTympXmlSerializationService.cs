@@ -253,8 +253,9 @@ namespace Valmetix
                     }
                 };
 
-                // The maximum admittance point is the trace sample whose pressure equals PeakdaPa.
-                int peakIndex = Array.IndexOf(tympanograms[i].TracedaPa.ToArray(), tympanograms[i].PeakdaPa);
+                // The maximum admittance point is the trace sample whose pressure is nearest to
+                // PeakdaPa, which a file's peak pressure need not match exactly.
+                int peakIndex = tympanograms[i].TracedaPa.IndexOf(tympanograms[i].TracedaPa.OrderBy(p => Math.Abs(p - tympanograms[i].PeakdaPa)).First());
 
                 res.TympanogramTest[i].MaximumAdmittance = new Admittance_Type()
                 {

@@ -22,10 +22,13 @@ namespace Valmetix.Core.Tests
         {
             var t = Sim.Tymp();
             t.settings.childmode = true;
+            t.TracedaPa[3] = short.MaxValue;
             var model = new PlotModel();
             Valmetix.Charting.DrawTympChart(model, t, Phase.RampDown);
             var trace = model.Series.OfType<LineSeries>().Last();
             Assert.Equal(t.TraceY.Count, trace.Points.Count);
+            // the sample that cannot be plotted breaks the line instead of joining it to the origin
+            Assert.False(trace.Points[3].IsDefined());
             Assert.Equal(0.7, trace.Points.Max(p => p.Y), 3);
             Assert.Equal(3.5, model.Axes[1].Maximum);
             var arrow = Assert.IsType<Valmetix.Core.Charting.ImageAnnotationNoClip>(model.Annotations.Single());
@@ -67,7 +70,9 @@ namespace Valmetix.Core.Tests
             Assert.Contains(model.Annotations, a => a is RectangleAnnotation);
             var simple = new PlotModel();
             Valmetix.Charting.DrawSimpleReflex(simple, r);
+            Valmetix.Charting.DrawSimpleReflex(simple, r);
             Assert.Equal(150, ((LineSeries)simple.Series.Last()).Points.Count);
+            Assert.Equal(2, simple.Axes.Count);
         }
     }
 
@@ -160,6 +165,10 @@ namespace Valmetix.Core.Tests
             Assert.True(r.isStatusSet(TympStateType.ReflexDetected));
             Assert.Equal(reflex.TraceIsStimOn, r.TraceIsStimOn);
             Assert.Equal(reflex.TraceTick, r.TraceTick);
+
+            // a file's peak pressure that is no trace sample is exported at the nearest sample
+            back.PeakdaPa = -52;
+            Assert.NotNull(NoahTympXmlSerializationService.Serialize(back, null));
         }
 
         [Fact]
@@ -241,6 +250,20 @@ namespace Valmetix.Core.Tests
             await Task.Delay(2500);
             Assert.False(received.Task.IsCompleted);
             Assert.True(File.Exists(Path.Combine(dir, "NANOPRAX.GDT")));
+        }
+
+        [Fact]
+        public async Task LockedRequestIsPickedUpOnceReleased()
+        {
+            WriteRequest("NANOPRAX.GDT", "NANO");
+            var received = new TaskCompletionSource<DataHandlerEventArgs>();
+            using (new FileStream(Path.Combine(dir, "NANOPRAX.GDT"), FileMode.Open, FileAccess.Read, FileShare.None))
+            {
+                Listen(received);
+                await Task.Delay(1500);
+            }
+            var e = await received.Task.WaitAsync(TimeSpan.FromSeconds(10));
+            Assert.Equal("Jan", e.patient.Firstname);
         }
 
         [Fact]

@@ -21,6 +21,7 @@ namespace Valmetix.Core
             var dStream = assembly.GetManifestResourceStream(res);
             byte[] fwdata = new byte[dStream.Length];
             dStream.Read(fwdata, 0, fwdata.Length);
+            dStream.Dispose();
             return fwdata;
         }
 

@@ -313,12 +313,17 @@ namespace Valmetix.DataHandler.GDT
                 {
                     // At most one file is handled per pass. After a successful parse the file is
                     // deleted and the method returns without rescheduling, so polling stops until
-                    // Export calls checkfiles again.
-                    if (parseGdtFile(file))
+                    // Export calls checkfiles again. A file that cannot be read yet, still being
+                    // written or locked by the other program, is tried again on the next pass.
+                    try
                     {
-                        File.Delete(file.FullName);
-                        return;
+                        if (parseGdtFile(file))
+                        {
+                            File.Delete(file.FullName);
+                            return;
+                        }
                     }
+                    catch (IOException) { }
                 }
             }
             Task.Delay(gdtcheckinterval).ContinueWith(t => checkfiles());
