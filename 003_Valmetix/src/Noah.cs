@@ -40,6 +40,7 @@ namespace Valmetix
                 {
                     nInstalled = (int)installed != 0;
                 }
+                regNinstalledKey.Close();
             }
 
             var nInstalled2 = false;
@@ -51,6 +52,7 @@ namespace Valmetix
                 {
                     nInstalled2 = (int)installed != 0;
                 }
+                regHimsaKey2.Close();
             }
             // Reports installed if either registry view says so.
             return nInstalled || nInstalled2;

@@ -356,7 +356,7 @@ namespace Valmetix
                         catch (FormatException)
                         {
                             // A failed validation leaves this action out and blocks saving the
-                            // other one too. Even so, the method still returns true.
+                            // other one too, and the method returns false.
                             isValidDxml = false;
                             MessageBox.Show(Resources.Noah_XmlValidationFailure);
                         }
@@ -420,7 +420,7 @@ namespace Valmetix
                 MessageBox.Show(e.Message);
                 return false;
             }   
-            return true;
+            return isValidDxml;
         }
 
         public void SetPatient()

@@ -141,8 +141,10 @@ namespace Valmetix.DataHandler.Noah.Tests
             NoahHost.SelectPatient(ann);
             var handler = Handler();
             handler.Connect();
-            Answer(DialogResult.OK, () => handler.AddSession(DataStorageType.Immittance, Xml, Encoding.UTF8.GetBytes("<broken"), null));
+            bool saved = true;
+            Answer(DialogResult.OK, () => saved = handler.AddSession(DataStorageType.Immittance, Xml, Encoding.UTF8.GetBytes("<broken"), null));
             Assert.Empty(NoahHost.CurrentSession.Actions);
+            Assert.False(saved);
         }
 
         [Fact]
