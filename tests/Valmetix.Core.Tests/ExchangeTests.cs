@@ -269,7 +269,8 @@ namespace Valmetix.Core.Tests
         [Fact]
         public void SentenceLengthIsCorrectedForAFourDigitTotal()
         {
-            var set = new GDTDataSet { PatientName = new string('x', 900) };
+            // with this name the first pass, with the three-digit placeholder, counts exactly 1000
+            var set = new GDTDataSet { PatientName = new string('x', 811) };
             set.Export(dir, "r.pdf", "AUDI00");
             var bytes = File.ReadAllBytes(Path.Combine(dir, "EDV0NANO.GDT"));
             var lines = Cp1252.GetString(bytes).Split("\r\n", StringSplitOptions.RemoveEmptyEntries);

@@ -149,7 +149,7 @@ namespace Valmetix.DataHandler.GDT
             }
             // The same correction the other way: a four-digit final value makes the SentenceLength
             // line one character longer than it was on the first pass.
-            if (totalLength > 1000)
+            if (totalLength >= 1000)
             {
                 //digit error
                 totalLength++;
